@@ -31,9 +31,7 @@ namespace DFMapper
             this.rainfallImage = rain;
             this.vegImage = veg;
             FiltersSequence scaleFilter = new FiltersSequence();
-            // This constructor halves the size instead of using the configured scale, so rain and
-            // vegetation sized by the setters may not match the biome image.
-            scaleFilter.Add(new ResizeBilinear(biome.Width / 2, biome.Height / 2));
+            scaleFilter.Add(new ResizeBilinear((int)(biome.Width * scale), (int)(biome.Height * scale)));
             biomeImage = scaleFilter.Apply(biomeImage);
             rainfallImage = scaleFilter.Apply(rainfallImage);
             vegImage = scaleFilter.Apply(vegImage);
