@@ -16,22 +16,22 @@ namespace AForge.Imaging
 
     public class HSL
     {
-        public int Hue;
-        public float Saturation;
-        public float Luminance;
+        private int hue;
+        private float saturation;
+        private float luminance;
 
         public HSL(int hue, float saturation, float luminance)
         {
-            Hue = hue;
-            Saturation = saturation;
-            Luminance = luminance;
+            this.hue = hue;
+            this.saturation = saturation;
+            this.luminance = luminance;
         }
 
         public RGB ToRGB()
         {
-            float q = Luminance < 0.5f ? Luminance * (1 + Saturation) : Luminance + Saturation - Luminance * Saturation;
-            float p = 2 * Luminance - q;
-            float h = Hue / 360f;
+            float q = luminance < 0.5f ? luminance * (1 + saturation) : luminance + saturation - luminance * saturation;
+            float p = 2 * luminance - q;
+            float h = hue / 360f;
             return new RGB(Color.FromArgb(channel(p, q, h + 1 / 3f), channel(p, q, h), channel(p, q, h - 1 / 3f)));
         }
 
