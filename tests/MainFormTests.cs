@@ -41,25 +41,26 @@ namespace DFMapper.Tests
         {
             string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(dir);
-            string[] names = { "biome.png", "rain.png", "veg.png", "map.png" };
-            Maps.halves(32, 16, Color.Blue, Color.Olive).Save(Path.Combine(dir, names[0]));
-            Maps.halves(32, 16, Color.White, Color.Gray).Save(Path.Combine(dir, names[1]));
-            Maps.halves(32, 16, Color.Black, Color.Green).Save(Path.Combine(dir, names[2]));
+            string biome = Path.Combine(dir, "biome.png"), rain = Path.Combine(dir, "rain.png");
+            string veg = Path.Combine(dir, "veg.png"), map = Path.Combine(dir, "map.png");
+            Maps.halves(32, 16, Color.Blue, Color.Olive).Save(biome);
+            Maps.halves(32, 16, Color.White, Color.Gray).Save(rain);
+            Maps.halves(32, 16, Color.Black, Color.Green).Save(veg);
             using (MainForm form = new MainForm())
             {
                 form.Show();
                 Assert.False(form.renderItem.Enabled);
-                form.openBiome(Path.Combine(dir, names[0]));
-                form.openRainfall(Path.Combine(dir, names[1]));
-                form.openVegetation(Path.Combine(dir, names[2]));
+                form.openBiome(biome);
+                form.openRainfall(rain);
+                form.openVegetation(veg);
                 form.render();
                 int[] first = Maps.pixels((Bitmap)form.picture.Image);
                 form.render();
                 Bitmap shown = (Bitmap)form.picture.Image;
                 Assert.Equal(new Size(16, 8), shown.Size);
                 Assert.Equal(first, Maps.pixels(shown));
-                form.save(Path.Combine(dir, names[3]));
-                using (Bitmap saved = new Bitmap(Path.Combine(dir, names[3])))
+                form.save(map);
+                using (Bitmap saved = new Bitmap(map))
                 {
                     Assert.Equal(first, Maps.pixels(saved));
                 }
