@@ -68,6 +68,7 @@ namespace DFMapper
             Bitmap mountainTexture = (Bitmap)System.Drawing.Image.FromFile("mountains.jpg");
 
            Image =  overlayTexture(Image, mountainTexture, 0.25f, 255);
+            mountainTexture.Dispose();
         }
         public void vegetation()
         {
@@ -75,6 +76,7 @@ namespace DFMapper
             Color forests = Settings.Default.ForestColor;
             vegImage = tintTexture(vegImage, forests, 0.6f, 0);
            vegImage = overlayTexture(vegImage, forestTexture, 0.25f);
+            forestTexture.Dispose();
                   // With skipOnOverlay set and opacity 1, the test uses the vegetation pixel, so
                   // black vegetation pixels leave the map untouched and all others are copied
                   // straight over.
@@ -90,7 +92,9 @@ namespace DFMapper
             Bitmap oceanBase = (Bitmap)System.Drawing.Image.FromFile("oceanfloor.png"); 
             FiltersSequence scaleFilter = new FiltersSequence();
             scaleFilter.Add(new ResizeBilinear(Image.Width, Image.Height));
-            oceanBase = scaleFilter.Apply(oceanBase);
+            Bitmap oceanFile = oceanBase;
+            oceanBase = scaleFilter.Apply(oceanFile);
+            oceanFile.Dispose();
             // The loop runs over the bounds of oceanBase, which was resized to the dimensions of
             // Image, so both bitmaps can be indexed at the same (x, y).
             for (int x = 0; x < oceanBase.Width; x++)
@@ -113,7 +117,9 @@ namespace DFMapper
             Bitmap gradient = (Bitmap)System.Drawing.Image.FromFile("colorgradient.png");
             FiltersSequence scaleFilter = new FiltersSequence();
             scaleFilter.Add(new ResizeBilinear(Image.Width, Image.Height));
-            gradient = scaleFilter.Apply(gradient);
+            Bitmap gradientFile = gradient;
+            gradient = scaleFilter.Apply(gradientFile);
+            gradientFile.Dispose();
 
             for (int y = 0; y < Image.Height; y++)
             {
@@ -131,6 +137,7 @@ namespace DFMapper
                     Image.SetPixel(x,y,Color.FromArgb((byte)(255*newR), (byte)(255*newG), (byte)(255*newB)));
                 }
             }
+            gradient.Dispose();
         }
         public void contrast()
         {
@@ -187,18 +194,18 @@ namespace DFMapper
                     {
                         continue;
                     }
-                    // Any opacity other than 1 gives a fixed 60/40 mix with the overlay, so 0.25f
-                    // and 0.15f produce the same blend. For example, an original red of 200 with
-                    // an overlay red of 100 becomes 0.6*200 + 0.4*100 = 160.
+                    // Any opacity other than 1 mixes in that share of the overlay. For example,
+                    // opacity 0.25 with an original red of 200 and an overlay red of 100 gives
+                    // 0.75*200 + 0.25*100 = 175.
                     if(opacity != 1)
                     {
                         Color ooPixel = original.GetPixel(x, y);
                         // The overlay is read with wrap-around coordinates, so a texture smaller
                         // than the map repeats as tiles.
                         Color oPPixel = overlay.GetPixel(x%overlay.Width, y%overlay.Height);
-                        float newR = (0.6f) * (ooPixel.R / 255f) + (0.4f) * (oPPixel.R / 255f);
-                        float newG = (0.6f) * (ooPixel.G / 255f) + (0.4f) * (oPPixel.G / 255f);
-                        float newB = (0.6f) * (ooPixel.B / 255f) + (0.4f) * (oPPixel.B / 255f);
+                        float newR = (1 - opacity) * (ooPixel.R / 255f) + (opacity) * (oPPixel.R / 255f);
+                        float newG = (1 - opacity) * (ooPixel.G / 255f) + (opacity) * (oPPixel.G / 255f);
+                        float newB = (1 - opacity) * (ooPixel.B / 255f) + (opacity) * (oPPixel.B / 255f);
                         original.SetPixel(x, y, Color.FromArgb((byte)(255 * newR), (byte)(255 * newG), (byte)(255 * newB)));
                         continue;
                     }

@@ -40,7 +40,7 @@ namespace DFMapper.Tests
         static void assertForest(MapProcessor processor)
         {
             Assert.Equal(Color.White.ToArgb(), processor.Image.GetPixel(2, 4).ToArgb());
-            near(mix(mix(veg, Settings.Default.ForestColor, 0.6f), texture("forest.jpg"), 0.4f), processor.Image.GetPixel(13, 4));
+            near(mix(mix(veg, Settings.Default.ForestColor, 0.6f), texture("forest.jpg"), 0.25f), processor.Image.GetPixel(13, 4));
         }
 
         [Fact]
@@ -52,7 +52,7 @@ namespace DFMapper.Tests
                 Assert.Equal(new Size(16, 8), processor.Image.Size);
                 Assert.Equal(Color.White.ToArgb(), processor.Image.GetPixel(2, 4).ToArgb());
                 Color grey = Color.FromArgb(125, 125, 125);
-                near(mix(mix(grey, Settings.Default.MountainColor, 0.7f), texture("mountains.jpg"), 0.4f), processor.Image.GetPixel(13, 4));
+                near(mix(mix(grey, Settings.Default.MountainColor, 0.7f), texture("mountains.jpg"), 0.25f), processor.Image.GetPixel(13, 4));
             }
         }
 
@@ -78,7 +78,7 @@ namespace DFMapper.Tests
                 Color before = processor.Image.GetPixel(13, 4);
                 processor.rainfall();
                 Assert.Equal(Color.White.ToArgb(), processor.Image.GetPixel(2, 4).ToArgb());
-                near(mix(before, Color.Gray, 0.4f), processor.Image.GetPixel(13, 4));
+                near(mix(before, Color.Gray, 0.15f), processor.Image.GetPixel(13, 4));
             }
         }
 
