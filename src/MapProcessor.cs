@@ -199,13 +199,13 @@ namespace DFMapper
                     // 0.75*200 + 0.25*100 = 175.
                     if(opacity != 1)
                     {
-                        Color ooPixel = original.GetPixel(x, y);
+                        Color origPixel = original.GetPixel(x, y);
                         // The overlay is read with wrap-around coordinates, so a texture smaller
                         // than the map repeats as tiles.
-                        Color oPPixel = overlay.GetPixel(x%overlay.Width, y%overlay.Height);
-                        float newR = (1 - opacity) * (ooPixel.R / 255f) + (opacity) * (oPPixel.R / 255f);
-                        float newG = (1 - opacity) * (ooPixel.G / 255f) + (opacity) * (oPPixel.G / 255f);
-                        float newB = (1 - opacity) * (ooPixel.B / 255f) + (opacity) * (oPPixel.B / 255f);
+                        Color overlayPixel = overlay.GetPixel(x%overlay.Width, y%overlay.Height);
+                        float newR = (1 - opacity) * (origPixel.R / 255f) + (opacity) * (overlayPixel.R / 255f);
+                        float newG = (1 - opacity) * (origPixel.G / 255f) + (opacity) * (overlayPixel.G / 255f);
+                        float newB = (1 - opacity) * (origPixel.B / 255f) + (opacity) * (overlayPixel.B / 255f);
                         original.SetPixel(x, y, Color.FromArgb((byte)(255 * newR), (byte)(255 * newG), (byte)(255 * newB)));
                         continue;
                     }
